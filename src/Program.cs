@@ -12,9 +12,8 @@ namespace ConsultasAlumnosViewer {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
-            // Integrated Security means every query runs under the Windows account of the
-            // logged-in user.
-            string cadenaConexion = "Data Source=10.115.128.10;Initial Catalog=habitatbde;Integrated Security=true;";
+            // The connection string is the CadenaConexion setting of App.config.
+            string cadenaConexion = Properties.Settings.Default.CadenaConexion;
             if (string.IsNullOrEmpty(cadenaConexion)) {
                 MessageBox.Show("No se definio una cadena de conexion valida.", "Consultas de alumnos", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;

@@ -8,5 +8,13 @@ namespace ConsultasAlumnosViewer.Properties {
                 return defaultInstance;
             }
         }
+
+        [System.Configuration.ApplicationScopedSetting]
+        [System.Configuration.DefaultSettingValue("")]
+        public string CadenaConexion {
+            get {
+                return ((string)(this["CadenaConexion"]));
+            }
+        }
     }
 }
