@@ -50,7 +50,11 @@ CREATE TABLE MateriasCursadas (
 
 INSERT INTO CiclosEscolares VALUES
     ('2024-2025', 'S1'), ('2024-2025', 'S2'), ('2025-2026', 'S1'), ('2025-2026', 'S2'), ('2025-2026', 'VE');
+-- Today's period, and the first period of the next cycle, already planned and still empty.
 INSERT INTO CiclosEscolares SELECT * FROM CicloActual ON CONFLICT DO NOTHING;
+INSERT INTO CiclosEscolares
+SELECT split_part(clave_ciclo_escolar, '-', 2) || '-' || (split_part(clave_ciclo_escolar, '-', 2)::int + 1)::text, 'S1'
+FROM CicloActual ON CONFLICT DO NOTHING;
 
 INSERT INTO Alumnos VALUES
     ('A1001', 'Ana Lopez Garcia', 'Ingenieria en Sistemas', 5),

@@ -21,7 +21,7 @@ export PGOPTIONS="-c client_min_messages=warning"
 psql -q -h 127.0.0.1 -U postgres -c "DROP DATABASE IF EXISTS habitatbde" -c "CREATE DATABASE habitatbde"
 psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -U postgres -d habitatbde -f "$here/habitatbde.sql"
 
-dotnet build "$here" -nologo -v q -o "$here/bin/listener"
+dotnet build "$here" -nologo -v q -clp:NoSummary -o "$here/bin/listener"
 nohup dotnet "$here/bin/listener/SqlServer.dll" >"$here/bin/listener.log" 2>&1 &
 for _ in $(seq 60); do
   answers && exit 0
