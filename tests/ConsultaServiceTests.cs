@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ConsultasAlumnosViewer.Models;
 using ConsultasAlumnosViewer.Services;
 using Xunit;
@@ -19,6 +20,18 @@ namespace ConsultasAlumnosViewer.Tests
             Assert.Throws<ArgumentNullException>(() => servicio.EjecutarConsulta(null, periodo, 1));
             Assert.Throws<InvalidOperationException>(() => servicio.EjecutarConsulta(conPeriodo, null, null));
             Assert.Throws<InvalidOperationException>(() => servicio.EjecutarConsulta(conTipo, periodo, null));
+        }
+
+        [Fact]
+        public void EjecutarConsulta_CadaConsultaDelCatalogoDevuelveFilasEnElServidor()
+        {
+            ConsultaService servicio = new ConsultaService(FormConsultasAlumnosViewerTests.CadenaConexion);
+            PeriodoItem actual = servicio.ObtenerPeriodos().Single(p => p.DescripcionVisible == FormConsultasAlumnosViewerTests.DescripcionPeriodoActual());
+
+            foreach (ConsultaItem consulta in CatalogoConsultasService.ObtenerConsultas())
+            {
+                Assert.True(servicio.EjecutarConsulta(consulta, actual, 1).Rows.Count > 0, consulta.StoredProcedure);
+            }
         }
     }
 }
