@@ -1,6 +1,6 @@
 using System.Data.SqlClient;
 
-namespace ConsultasAlumnosViewer.Models {
+namespace ConsultasAlumnosViewer.Auxiliares {
     /// <summary>
     /// One entry in the report catalogue. It is immutable after construction. Its two flags decide
     /// which filters the form shows and whether the period must be chosen.
@@ -47,7 +47,7 @@ namespace ConsultasAlumnosViewer.Models {
     }
 }
 
-namespace ConsultasAlumnosViewer.Services {
+namespace ConsultasAlumnosViewer.Auxiliares {
     using ConsultasAlumnosViewer.Models;
 
     /// <summary>
@@ -97,12 +97,12 @@ namespace ConsultasAlumnosViewer.Services {
 
         private static readonly TipoInscripcionItem[] TiposInscripcion =
         {
-            new TipoInscripcionItem("Todos", 1),
-            new TipoInscripcionItem("Solo nuevos", 2),
-            new TipoInscripcionItem("Solo presenciales", 3),
-            new TipoInscripcionItem("Solo presenciales reinscritos", 4),
-            new TipoInscripcionItem("Solo virtuales al termino de horario", 5),
-            new TipoInscripcionItem("Solo virtuales en horario", 6)
+            new TipoInscripcionItem { Texto = "Todos", Valor = 1 },
+            new TipoInscripcionItem { Texto = "Solo nuevos", Valor = 2 },
+            new TipoInscripcionItem { Texto = "Solo presenciales", Valor = 3 },
+            new TipoInscripcionItem { Texto = "Solo presenciales reinscritos", Valor = 4 },
+            new TipoInscripcionItem { Texto = "Solo virtuales al termino de horario", Valor = 5 },
+            new TipoInscripcionItem { Texto = "Solo virtuales en horario", Valor = 6 }
         };
 
         /// <summary>
